@@ -29,6 +29,8 @@ namespace PriteVo
         { 
             get 
             { 
+              lock (this)
+              {
             	if (adDetails.AppID != null)
             	{
 		            // An ID shorter than the minimum, or still null because the download has not
@@ -38,10 +40,13 @@ namespace PriteVo
 		        }
 		        else SetDefaults();
                 return adDetails.AppID; 
+              }
             } 
         }
         public string AdID { get 
             { 
+              lock (this)
+              {
             	if (adDetails.AdID != null)
             	{
 		            if (adDetails.AdID.Length < MINADLENGTH)
@@ -49,6 +54,7 @@ namespace PriteVo
 		        }
 		        else SetDefaults();
                 return adDetails.AdID; 
+              }
             } 
         }
         private string appName = "Other";
@@ -80,9 +86,8 @@ namespace PriteVo
 
         private void DownloadStringCompleted(object sender, System.Net.DownloadStringCompletedEventArgs e) 
         {
-            // The download completes on another thread, so this lock keeps the two fields written
-            // together; the getters do not take it, so a reader may still see one field updated
-            // and not the other.
+            // The download completes on another thread; the getters take the same lock, so their
+            // defaults can't overwrite IDs that are being written here.
             lock (this)
             {
                 try
@@ -96,8 +101,8 @@ namespace PriteVo
                     var Details = Result.Split(delimeter, StringSplitOptions.None);
                     adDetails.AppID = Details[0];
                     adDetails.AdID = Details[1];
-                    // Set only when both parts were read; SetDefaults never clears it, so a later
-                    // too-short ID still reports server origin.
+                    // Set only when both parts were read; SetDefaults clears it again, as when a
+                    // getter finds an ID too short.
                     adFromServer = true;
                 }
                 catch (System.Exception) { SetDefaults(); }
@@ -108,6 +113,7 @@ namespace PriteVo
         {
             adDetails.AppID = DEFAULTAPP;
             adDetails.AdID = DEFAULTAD;
+            adFromServer = false;
         }
     }
 }

@@ -57,6 +57,6 @@ public class AdvertTests : IClassFixture<AdServer>
         await Wait(unknown, single, tooShort);
         Assert.Equal((DefaultApp, "00000", false), (unknown.AppID, unknown.AdID, unknown.AdFromServer));
         Assert.Equal((DefaultApp, "00000", false), (single.AppID, single.AdID, single.AdFromServer));
-        Assert.Equal((DefaultApp, "00000", true), (tooShort.AppID, tooShort.AdID, tooShort.AdFromServer));
+        Assert.Equal((DefaultApp, "00000", false), (tooShort.AppID, tooShort.AdID, tooShort.AdFromServer));
     }
 }
