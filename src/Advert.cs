@@ -97,8 +97,7 @@ namespace PriteVo
                     // A reply without "_COL_" leaves one element, so reading the second throws and
                     // the catch restores the defaults; adFromServer stays false.
                     Result = Result.Replace("SERVER_", "");
-                    var delimeter = new[] { "_COL_" };
-                    var Details = Result.Split(delimeter, StringSplitOptions.None);
+                    var Details = Result.Split(new[] { "_COL_" }, StringSplitOptions.None);
                     adDetails.AppID = Details[0];
                     adDetails.AdID = Details[1];
                     // Set only when both parts were read; SetDefaults clears it again, as when a
